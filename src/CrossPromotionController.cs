@@ -24,7 +24,6 @@ public class CrossPromotionController : MonoBehaviour {
 	void Start () {
 		var background = new GameObject("Background");
 		background.transform.parent = transform;
-		background.transform.localPosition = Vector3.zero;
 		background.AddComponent<SpriteRenderer>().color = new Color(0f, 0f, 0f, 0f);
 		background.AddComponent<BoxCollider>().enabled = false;
 		_background = background.AddComponent<BackgroundController>();
@@ -53,7 +52,6 @@ public class CrossPromotionController : MonoBehaviour {
 		var bubble = new GameObject("Bubble");
 		bubble.transform.parent = transform;
 		bubble.transform.localPosition = dockPosition;
-		bubble.layer = gameObject.layer;
 		if( Is3D )
 			bubble.AddComponent<BoxCollider>();
 		else
@@ -66,7 +64,6 @@ public class CrossPromotionController : MonoBehaviour {
 
 		var image = new GameObject("Image");
 		image.transform.parent = bubble.transform;
-		image.transform.localPosition = Vector3.zero;
 		image.AddComponent<SpriteRenderer>().sprite = ad.sprite;
 		image.AddComponent<BubbleChildController>();
 	}

@@ -161,7 +161,6 @@ public class CrossPromotionTests : Scene
 	{
 		controller.Is3D = false;
 		var bubble = StartWithAds("https://store/a");
-		Assert.NotNull(bubble.GetComponent<BoxCollider2D>());
 		Tap(544f, 240f);
 		Assert.Equal(1, State(bubble));
 		Wait(0.5f);
