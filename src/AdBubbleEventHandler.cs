@@ -27,9 +27,9 @@ public class AdBubbleEventHandler : MonoBehaviour {
 	}
 
 	public void OnClick()  {
-		// Only an undocked bubble can be popped. Opening the url and destroying the bubble both
-		// run one unscaled second after the pop animation state (2) is set.
-		if(!bubble.docked) {
+		// Only an undocked bubble can be popped, and only once. Opening the url and destroying the
+		// bubble both run one unscaled second after the pop animation state (2) is set.
+		if(!bubble.docked && !bubble.popped) {
 			StartCoroutine(WaitRealSeconds(1f, "OpenURL"));
 			
 			StartCoroutine(WaitRealSeconds(1f, "DestroySelf"));

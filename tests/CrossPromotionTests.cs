@@ -93,6 +93,7 @@ public class CrossPromotionTests : Scene
 		var from = bubble.transform.position;
 		Assert.True((from - new Vector3(3f, 0f, 0f)).magnitude > 0.1f);
 		Tap(bubble);
+		Tap(bubble);
 
 		Assert.Equal(2, State(bubble));
 		Assert.True(bubble.popped);

@@ -87,7 +87,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Downloads at once; the coroutine that yields it still waits one frame.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static HttpClient http = new HttpClient();
 		byte[] bytes;
@@ -112,6 +112,11 @@ namespace UnityEngine
 				var image = ImageResult.FromMemory(bytes, ColorComponents.RedGreenBlueAlpha);
 				return new Texture2D(image.Width, image.Height);
 			}
+		}
+
+		public void Dispose()
+		{
+			bytes = null;
 		}
 	}
 }

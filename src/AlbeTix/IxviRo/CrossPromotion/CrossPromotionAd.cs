@@ -65,6 +65,7 @@ namespace AlbeTix.IxviRo.CrossPromotion
 			{
 				Debug.Log ("IxviRo image download error");
 			}
+			www.Dispose();
 			// The callback fires on success and failure alike; check IsAvailable to tell them
 			// apart.
 			if (callback != null) 
