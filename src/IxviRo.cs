@@ -106,12 +106,8 @@ public class IxviRo : MonoBehaviour {
 	}
 	public bool IsBannerShowing()
 	{
-		bool ret = false;
-		
 		AndroidJavaObject ixviRo = new AndroidJavaClass( "com.torretra.IxviRo" );
-		ret = ixviRo.CallStatic<bool>("IsBannerShowing");
-		
-		return ret;
+		return ixviRo.CallStatic<bool>("IsBannerShowing");
 	}
 
 	public void OnWin()
@@ -198,10 +194,8 @@ public class IxviRo : MonoBehaviour {
 	
 	public bool IsGetCoinsAvailable()
 	{
-		bool ret = false;
 		AndroidJavaObject ixviRo = new AndroidJavaClass( "com.torretra.IxviRo" );
-		ret = ixviRo.CallStatic<bool>("IsGetCoinsAvailable");
-		return ret;
+		return ixviRo.CallStatic<bool>("IsGetCoinsAvailable");
 	}
 	
 	public void GetCoinsPressed(System.Action<bool> callback) 
@@ -246,10 +240,8 @@ public class IxviRo : MonoBehaviour {
 	}
 	public bool IsGPGAuthenticated()
 	{
-		bool ret = false;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<bool>( "IsGooglePlayServicesConnected" );
-		return ret;
+		return ixviRo.CallStatic<bool>( "IsGooglePlayServicesConnected" );
 	}
 	
 	public void GPGShowLeaderboard(string id)
@@ -292,29 +284,20 @@ public class IxviRo : MonoBehaviour {
 	
 	public bool ShowRate()
 	{
-		bool ret = false;
-		
-		ret = true;
-		return ret;
+		return true;
 	}
 	
 	public int GetIntProperty(string property, int defaultValue)
 	{
-		int ret = defaultValue;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		// defaultValue is forwarded to the native side. The local initial value is always
-		// overwritten by the call's result.
-		ret = ixviRo.CallStatic<int>("GetIntProperty", new object[]{property, defaultValue});
-		return ret;
+		// defaultValue is forwarded to the native side.
+		return ixviRo.CallStatic<int>("GetIntProperty", new object[]{property, defaultValue});
 	}
 	
 	public string GetStringProperty(string property, string defaultValue)
 	{
-		string ret = defaultValue;
-			AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-			ret = ixviRo.CallStatic<string>("GetStringProperty", new object[]{property, defaultValue});
-			
-		return ret;
+		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
+		return ixviRo.CallStatic<string>("GetStringProperty", new object[]{property, defaultValue});
 	}
 	
 	public void SetAdReward(int reward)
@@ -325,10 +308,8 @@ public class IxviRo : MonoBehaviour {
 	
 	public bool IsRewardedAdAvailableToShow()
 	{
-		bool ret = false;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<bool>("IsRewardedAdAvailableToShow");
-		return ret;
+		return ixviRo.CallStatic<bool>("IsRewardedAdAvailableToShow");
 	}    
 	public void ShowRewardedAd(string action)
 	{
@@ -338,17 +319,13 @@ public class IxviRo : MonoBehaviour {
 	
 	public bool IsAdRewardAvailable()
 	{
-		bool ret = false;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<bool>("IsAdRewardAvailable");
-		return ret;
+		return ixviRo.CallStatic<bool>("IsAdRewardAvailable");
 	}    
 	public int GetAdReward()
 	{
-		int ret = -1;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<int>("GetAdReward");
-		return ret;
+		return ixviRo.CallStatic<int>("GetAdReward");
 	}  
 	
 	public void SendUserFeedback()
@@ -359,19 +336,15 @@ public class IxviRo : MonoBehaviour {
 	
 	public string GetLanguageValue(string property)
 	{
-		string ret = string.Empty;		
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
 		// Passes "-" as the fallback argument for a missing key.
-		ret = ixviRo.CallStatic<string>("getBXvalues", new object[]{property, "-"});
-		return ret;
+		return ixviRo.CallStatic<string>("getBXvalues", new object[]{property, "-"});
 	}
 	
 	public string GetApplicationLanguage()
 	{
-		string ret = string.Empty;		
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<string>("Getapplicationlanguage");
-		return ret;
+		return ixviRo.CallStatic<string>("Getapplicationlanguage");
 	}
 	
 	public void SetApplicationLanguage(string aLanguaje)
@@ -391,38 +364,28 @@ public class IxviRo : MonoBehaviour {
 	}
 	public bool IsDailyRewardAvailable()
 	{
-		bool ret = false;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<bool>("IsDailyRewardAvailable");
-		return ret;
+		return ixviRo.CallStatic<bool>("IsDailyRewardAvailable");
 	}
 	public string GetDailyRewardId()
 	{
-		string ret = string.Empty;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<string>("GetDailyRewardId");
-		return ret;
+		return ixviRo.CallStatic<string>("GetDailyRewardId");
 	}	
 	public int GetDailyRewardValue()
 	{
-		int ret = -1;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<int>("GetDailyRewardValue");
-		return ret;
+		return ixviRo.CallStatic<int>("GetDailyRewardValue");
 	}
 	public string GetDailyRewardTitle()
 	{
-		string ret = string.Empty;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<string>("GetDailyRewardTitle");
-		return ret;
+		return ixviRo.CallStatic<string>("GetDailyRewardTitle");
 	}
 	public string GetDailyRewardDescription()
 	{
-		string ret = string.Empty;
 		AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-		ret = ixviRo.CallStatic<string>("GetDailyRewardDescription");
-		return ret;
+		return ixviRo.CallStatic<string>("GetDailyRewardDescription");
 	}
 	
 	/// <summary>
@@ -434,9 +397,8 @@ public class IxviRo : MonoBehaviour {
 	{
 		if (!_crossPromotionInitialized)
 		{
-			string json = string.Empty;
 			AndroidJavaObject ixviRo = new AndroidJavaClass("com.torretra.IxviRo");
-			json = ixviRo.CallStatic<string>("GetCrossPromotionAds");
+			string json = ixviRo.CallStatic<string>("GetCrossPromotionAds");
 			if (json != string.Empty)
 			{
 				if (AlbeTix.IxviRo.CrossPromotion.CrossPromotionManager.GetInstance() != null)
