@@ -36,12 +36,12 @@ public class AdBubbleEventHandler : MonoBehaviour {
 			bubble.GetComponent<Animator>().SetInteger("state", 2);
 			bubble.popped = true;
 
-			var ccontroller = transform.parent.GetComponent<CrossPromotionController>();
-			ccontroller.activeBubbles.Remove(bubble);
-			ccontroller.activeBubbleCount --;
+			var controller = transform.parent.GetComponent<CrossPromotionController>();
+			controller.activeBubbles.Remove(bubble);
+			controller.activeBubbleCount --;
 			// When the last active bubble pops, the background is released.
-			if(ccontroller.activeBubbleCount <= 0)
-				ccontroller.OnBackgroundRelease();
+			if(controller.activeBubbleCount <= 0)
+				controller.OnBackgroundRelease();
 		}
 	}
 	private Vector3 lastPoint;
@@ -58,13 +58,13 @@ public class AdBubbleEventHandler : MonoBehaviour {
 			bubble.physicsObject.velocity = dispersionForce;
 			bubble._velocity = dispersionForce;
 			
-			var server = transform.parent.GetComponent<CrossPromotionController>();
+			var controller = transform.parent.GetComponent<CrossPromotionController>();
 			
-			server.bubbleCount ++;
-			server.activeBubbleCount ++;
-			server.activeBubbles.Add(bubble);
-			server.GetNextAd(1f);
-			server.CheckPopup();
+			controller.bubbleCount ++;
+			controller.activeBubbleCount ++;
+			controller.activeBubbles.Add(bubble);
+			controller.GetNextAd(1f);
+			controller.CheckPopup();
 			
 			bubble.ZoomBubble();
 			

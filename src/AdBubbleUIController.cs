@@ -105,8 +105,8 @@ public class AdBubbleUIController : MonoBehaviour {
 			}
 		}
 		// Reached only when no bubble handled the press.
-		var _server = GetComponent<CrossPromotionController>();
-		_server.OnBackgroundTouch();
+		var controller = GetComponent<CrossPromotionController>();
+		controller.OnBackgroundTouch();
 		
 	}
 	
@@ -170,8 +170,8 @@ public class AdBubbleUIController : MonoBehaviour {
 			}
 		}
 		moved = false;
-		var _server = GetComponent<CrossPromotionController>();
-		_server.OnBackgroundRelease();
+		var controller = GetComponent<CrossPromotionController>();
+		controller.OnBackgroundRelease();
 	}
 	
 	private void ReadTouch()
