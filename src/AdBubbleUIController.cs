@@ -91,8 +91,8 @@ public class AdBubbleUIController : MonoBehaviour {
 		}
 		else
 		{
-			var ray = guiCamera.ScreenToWorldPoint(position);
-			var mousePos2D = new Vector2(ray.x, ray.y);
+			var worldPoint = guiCamera.ScreenToWorldPoint(position);
+			var mousePos2D = new Vector2(worldPoint.x, worldPoint.y);
 			var collider = Physics2D.OverlapPoint(mousePos2D);
 			if(collider)
 			{
@@ -149,8 +149,8 @@ public class AdBubbleUIController : MonoBehaviour {
 					}
 					else
 					{
-						var ray = guiCamera.ScreenToWorldPoint(position);
-						var mousePos2D = new Vector2(ray.x, ray.y);
+						var worldPoint = guiCamera.ScreenToWorldPoint(position);
+						var mousePos2D = new Vector2(worldPoint.x, worldPoint.y);
 						var colliders = Physics2D.OverlapPointAll(mousePos2D);
 						foreach(var collider in colliders)
 						{
